@@ -12,7 +12,7 @@ namespace RALMEBEX.App.MVVM.ViewModels
     public class AddAnalysisViewModel : INotifyPropertyChanged
     {
         private HttpClient client = new HttpClient();
-        string baseUrl = "http://203.0.113.10:8000";
+        string baseUrl = RALMEBEX.App.Resources.Config.ApiConfig.BaseUrl;
         
         private bool _isEditMode;
         private int? _editingAnalysisId;

@@ -5,6 +5,7 @@ using System.Text.Json;
 using System.Windows.Input;
 using PropertyChanged;
 using RALMEBEX.App.MVVM.Models;
+using RALMEBEX.App.Resources.Config;
 using ApiError = RALMEBEX.App.MVVM.Models.ApiError;
 
 namespace RALMEBEX.App.MVVM.ViewModels
@@ -12,7 +13,7 @@ namespace RALMEBEX.App.MVVM.ViewModels
     public class AddSignalViewModel : INotifyPropertyChanged
     {
         private HttpClient client = new HttpClient();
-        string baseUrl = "http://203.0.113.10:8000";
+        string baseUrl = RALMEBEX.App.Resources.Config.ApiConfig.BaseUrl;
         private bool _isBuySelected = true;
         private bool _isEditMode;
         private int? _editingSignalId;
@@ -75,6 +76,7 @@ namespace RALMEBEX.App.MVVM.ViewModels
 
                 if (success)
                 {
+                    EntityCache.NotifyDataChanged();
                     string message = IsEditMode ? "سیگنال با موفقیت ویرایش شد" : "سیگنال با موفقیت ثبت شد";
                     await Shell.Current.DisplayAlert("موفق", message, "باشه");
                     await Shell.Current.Navigation.PopAsync();
@@ -91,6 +93,8 @@ namespace RALMEBEX.App.MVVM.ViewModels
             currentSignal.EntryPrice = signal.EntryPrice;
             currentSignal.StopLoss = signal.StopLoss;
             currentSignal.TakeProfit = signal.TakeProfit;
+            currentSignal.TakeProfit2 = signal.TakeProfit2;
+            currentSignal.TakeProfit3 = signal.TakeProfit3;
             IsBuySelected = signal.SignalType?.ToUpper() == "BUY";
         }
 
@@ -107,16 +111,7 @@ namespace RALMEBEX.App.MVVM.ViewModels
                 //token
                 var token = await SecureStorage.Default.GetAsync("access_token");
 
-                var requestBody = new
-                {
-                    symbol = currentSignal.Symbol,
-                    signal_type = IsBuySelected ? "BUY" : "SELL",
-                    entry_price = currentSignal.EntryPrice,
-                    stop_loss = currentSignal.StopLoss,
-                    take_profit = currentSignal.TakeProfit,
-                    take_profit_2 = currentSignal.TakeProfit2,
-                    take_profit_3 = currentSignal.TakeProfit3
-                };
+                var requestBody = SignalRequestBody();
 
                 var request = new HttpRequestMessage(HttpMethod.Post, Url);
                 request.Content = JsonContent.Create(requestBody);
@@ -147,13 +142,10 @@ namespace RALMEBEX.App.MVVM.ViewModels
             {
                 if (!await ValidateAsync()) return false;
 
-                var Url = $"{baseUrl}/signals/{_editingSignalId}/status";
+                var Url = $"{baseUrl}/signals/{_editingSignalId}";
                 var token = await SecureStorage.Default.GetAsync("access_token");
 
-                var requestBody = new
-                {
-                    status = "ACTIVE"
-                };
+                var requestBody = SignalRequestBody();
 
                 var request = new HttpRequestMessage(HttpMethod.Put, Url);
                 request.Content = JsonContent.Create(requestBody);
@@ -173,6 +165,17 @@ namespace RALMEBEX.App.MVVM.ViewModels
                 return false;
             }
         }
+
+        private object SignalRequestBody() => new
+        {
+            symbol = currentSignal.Symbol,
+            signal_type = IsBuySelected ? "BUY" : "SELL",
+            entry_price = currentSignal.EntryPrice,
+            stop_loss = currentSignal.StopLoss,
+            take_profit = currentSignal.TakeProfit,
+            take_profit_2 = currentSignal.TakeProfit2,
+            take_profit_3 = currentSignal.TakeProfit3
+        };
 
         private async Task<bool> ValidateAsync()
         {

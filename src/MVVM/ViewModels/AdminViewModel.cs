@@ -11,7 +11,7 @@ namespace RALMEBEX.App.MVVM.ViewModels;
 public class AdminViewModel : INotifyPropertyChanged
 {
     private readonly HttpClient _client = new();
-    private const string BaseUrl = "http://203.0.113.10:8000";
+    private static readonly string BaseUrl = RALMEBEX.App.Resources.Config.ApiConfig.BaseUrl;
 
     private ObservableCollection<User> users = new();
     public ObservableCollection<User> Users

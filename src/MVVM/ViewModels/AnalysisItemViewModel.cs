@@ -7,7 +7,7 @@ namespace RALMEBEX.App.MVVM.ViewModels;
 public class AnalysisItemViewModel : INotifyPropertyChanged
 {
     private bool showFullDate = false;
-    private const string BaseUrl = "http://203.0.113.10:8000";
+    private static readonly string BaseUrl = RALMEBEX.App.Resources.Config.ApiConfig.BaseUrl;
 
     public Analysis Analysis { get; }
     public bool ShowFullDate

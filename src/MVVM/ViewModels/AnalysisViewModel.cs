@@ -15,7 +15,7 @@ public class AnalysisViewModel : INotifyPropertyChanged
 {
     private bool canManageAnalysis;
     private HttpClient client = new();
-    private string baseUrl = "http://203.0.113.10:8000";
+    private string baseUrl = RALMEBEX.App.Resources.Config.ApiConfig.BaseUrl;
     private ObservableCollection<AnalysisItemViewModel> analyses = new();
     private bool isRefreshing;
 

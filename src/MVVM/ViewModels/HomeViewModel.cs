@@ -13,7 +13,7 @@ namespace RALMEBEX.App.MVVM.ViewModels;
 public class HomeViewModel : INotifyPropertyChanged
 {
     HttpClient client = new HttpClient();
-    string baseUrl = "http://203.0.113.10:8000";
+    string baseUrl = RALMEBEX.App.Resources.Config.ApiConfig.BaseUrl;
 
     private decimal _usdtPriceRls;
     private decimal _usdtPriceChange;
@@ -244,7 +244,7 @@ public class HomeViewModel : INotifyPropertyChanged
             await LoadUsdtPriceAsync();
 
             // قیمت‌های ارز دیجیتال
-            string statsUrl = "https://apiv2.nobitex.ir/market/stats?srcCurrency=btc,eth,gram,sol,xaut&dstCurrency=rls";
+            string statsUrl = $"{RALMEBEX.App.Resources.Config.ApiConfig.MarketUrl}/market/stats?srcCurrency=btc,eth,gram,sol,xaut&dstCurrency=rls";
             var response = await client.GetFromJsonAsync<NoubitexResponse>(statsUrl);
 
             if (response?.Status != "ok" || response.Stats == null)
@@ -339,7 +339,7 @@ public class HomeViewModel : INotifyPropertyChanged
         try
         {
             // ✅ دریافت قیمت تتر به ریال
-            string url = "https://apiv2.nobitex.ir/market/stats?srcCurrency=usdt&dstCurrency=rls";
+            string url = $"{RALMEBEX.App.Resources.Config.ApiConfig.MarketUrl}/market/stats?srcCurrency=usdt&dstCurrency=rls";
             var response = await client.GetFromJsonAsync<NoubitexResponse>(url);
 
             if (response?.Stats != null && response.Stats.TryGetValue("usdt-rls", out var stat))

@@ -7,7 +7,7 @@ namespace RALMEBEX.App.MVVM.ViewModels
     public class LoginViewModel
     {
         HttpClient client = new HttpClient();
-        string baseUrl = "http://203.0.113.10:8000";
+        string baseUrl = RALMEBEX.App.Resources.Config.ApiConfig.BaseUrl;
         public LoginRequest currentLogin { get; set; }
 
         public ICommand LoginCommand { get; set; }

@@ -9,7 +9,7 @@ namespace RALMEBEX.App.MVVM.ViewModels
     public class RegisterViewModel
     {
         private readonly HttpClient client = new HttpClient();
-        private readonly string baseUrl = "http://203.0.113.10:8000";
+        private readonly string baseUrl = RALMEBEX.App.Resources.Config.ApiConfig.BaseUrl;
 
         public RegisterRequest currentRegister { get; set; }
         public bool TermsAccepted { get; set; }

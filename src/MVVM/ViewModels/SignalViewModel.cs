@@ -13,7 +13,7 @@ namespace RALMEBEX.App.MVVM.ViewModels;
 public class SignalViewModel
 {
     HttpClient client = new HttpClient();
-    string baseUrl = "http://203.0.113.10:8000";
+    string baseUrl = RALMEBEX.App.Resources.Config.ApiConfig.BaseUrl;
 
     public ObservableCollection<SignalItemViewModel> Signals { get; set; } = new();
     public bool CanManageSignal { get; set; }
@@ -128,6 +128,8 @@ public class SignalViewModel
         var role = await SecureStorage.Default.GetAsync("role");
         CanManageSignal = role == "admin" || role == "trader";
     }
+
+    public Task Reload() => LoadSignals();
 
     public async Task LoadSignals()
     {

@@ -10,6 +10,7 @@ namespace RALMEBEX.App.MVVM.Views
         public HomePage()
         {
             InitializeComponent();
+            BindingContext = new HomeViewModel();
         }
 
         private void InitializeComponent()
@@ -308,9 +309,10 @@ namespace RALMEBEX.App.MVVM.Views
             Content = rootGrid;
         }
 
-        private void ContentPage_Appearing(object sender, EventArgs e)
+        private async void ContentPage_Appearing(object sender, EventArgs e)
         {
-            Shell.SetTabBarVisibility(this, true);
+            Shell.SetTabBarIsVisible(this, true);
+            await ((HomeViewModel)BindingContext).InitializeAsync();
         }
     }
 }

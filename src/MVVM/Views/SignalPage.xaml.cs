@@ -1,4 +1,5 @@
 using RALMEBEX.App.MVVM.ViewModels;
+using RALMEBEX.App.Resources.Config;
 
 namespace RALMEBEX.App.MVVM.Views;
 
@@ -8,6 +9,16 @@ public partial class SignalPage : ContentPage
     {
         InitializeComponent();
         BindingContext = new SignalViewModel();
+
+        EntityCache.DataChanged += OnDataChanged;
+    }
+
+    void OnDataChanged()
+    {
+        MainThread.BeginInvokeOnMainThread(() =>
+        {
+            ((SignalViewModel)BindingContext)?.Reload();
+        });
     }
 
     private async void ContentPage_Appearing(object sender, EventArgs e)

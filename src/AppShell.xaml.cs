@@ -1,0 +1,9 @@
+namespace RALMEBEX.App;
+
+public partial class AppShell : Shell
+{
+    public AppShell()
+    {
+        InitializeComponent();
+    }
+}

@@ -63,7 +63,7 @@ IResult? FillSignal(Signal s, JsonObject? b)
     if (type is not ("BUY" or "SELL")) return Err(400, "نوع سیگنال BUY یا SELL است");
     if (source is not (null or "manual" or "ai" or "bot")) return Err(400, "منبع سیگنال نامعتبر است");
     (s.Symbol, s.SignalType, s.EntryPrice, s.StopLoss, s.TakeProfit1) = (symbol, type, entry, stop.Value, take.Value);
-    (s.TakeProfit2, s.TakeProfit3, s.Notes) = (Num(b, "take_profit_2"), Num(b, "take_profit_3"), Str(b, "notes"));
+    (s.TakeProfit2, s.TakeProfit3, s.Notes) = (Num(b, "take_profit_2"), Num(b, "take_profit_3"), Str(b, "notes") ?? s.Notes);
     s.Source = source ?? s.Source;
     return null;
 }

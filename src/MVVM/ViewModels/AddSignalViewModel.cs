@@ -13,7 +13,7 @@ namespace RALMEBEX.App.MVVM.ViewModels
     public class AddSignalViewModel : INotifyPropertyChanged
     {
         private HttpClient client = new HttpClient();
-        string baseUrl = RALMEBEX.App.Resources.Config.ApiConfig.BaseUrl;
+        string baseUrl = ApiConfig.BaseUrl;
         private bool _isBuySelected = true;
         private bool _isEditMode;
         private int? _editingSignalId;

@@ -98,6 +98,19 @@ public class AnalysisTests : AppTest
         Assert.Equal("/uploads/a.png", ApiServer.Send(HttpMethod.Get, "/analyses/", Admin)![0]!["image_url"]!.ToString());
     }
 
+    // A save the server refuses (the analysis was deleted meanwhile) is not shown as saved.
+    [Fact]
+    public void ARefusedEditStaysOnTheForm()
+    {
+        AddAnalysis("طلا صعودی");
+        Open();
+        Tap("EditAnalysisCommand");
+        ApiServer.Send(HttpMethod.Delete, "/analyses/1", Admin);
+        Tap("ذخیره تغییرات");
+        Assert.Equal("خطای نامشخص", Answer("باشه"));
+        Assert.IsType<AddAnalysisPage>(Phone.Page);
+    }
+
     // J18: an analysis goes after confirming, and the list reloads.
     [Fact]
     public void DeletesAfterConfirming()

@@ -21,4 +21,18 @@ public class EditSignalTests : AppTest
         Assert.Contains("  105\n", Screen);
         Line("110 / 120");
     }
+
+    // A save the server refuses (the signal was deleted meanwhile) is not shown as saved.
+    [Fact]
+    public void ARefusedEditStaysOnTheForm()
+    {
+        var id = ApiServer.AddSignal("BTCUSDT", 110);
+        LogIn();
+        Phone.Tab(2);
+        Tap("EditSignalCommand");
+        ApiServer.Send(HttpMethod.Delete, $"/signals/{id}", ApiServer.Token(ApiServer.AdminEmail, ApiServer.AdminPassword));
+        Tap("ذخیره تغییرات");
+        Assert.Equal("خطای نامشخص", Answer("باشه"));
+        Assert.IsType<RALMEBEX.App.MVVM.Views.AddSignalPage>(Phone.Page);
+    }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Text.RegularExpressions;
 using RALMEBEX.App.MVVM.Views;
 using Xunit;
@@ -6,8 +7,8 @@ namespace RALMEBEX.App.Tests;
 
 public class HomeTests : AppTest
 {
-    // J5: a plain user's home: greeting, name, badge; the stats of the latest 3 signals (the oldest,
-    // a success, left out: 1 of 3), their cards; the prices in USDT or Toman with the day's change.
+    // J5: a plain user's home: greeting, name, badge; the stats of all 4 signals (2 successes), the
+    // cards of the latest 3; the prices in USDT or Toman with the day's change.
     [Fact]
     public void ShowsTheUserTheLatestSignalsAndTheMarket()
     {
@@ -19,13 +20,27 @@ public class HomeTests : AppTest
         LogIn("sara@x.io", "secret1");
         var text = Regex.Replace(Screen, @"(?m)^ *\d+  ", ""); // the lines without their numbers
         Assert.Contains("سلام، وقت بخیر!\nسارا رضایی\n[tap GoToAdminCommand] کاربر عادی", text);
-        Assert.Contains("33%\nوین ریت\n1\nموفق\n3\nکل سیگنال\u200Cها", text);
+        Assert.Contains("50%\nوین ریت\n2\nموفق\n4\nکل سیگنال\u200Cها", text);
         Assert.Contains("بیت کوین\n110,995 USDT\n-1.32%\nاتریوم\n4,000 USDT\n+2.08%", text);
         Assert.Contains("تتر\n110,500 تومان\n+0.45%", text);
         Assert.Contains("جدیدترین سیگنال\u200Cها\nSOLUSDT", text);
         Line("ETHUSDT");
         Line("BTCUSDT");
         Assert.DoesNotContain("OLDUSDT", text);
+    }
+
+    // The market API's numbers have a dot, whatever the phone's language.
+    [Fact]
+    public void ShowsThePricesOnAPersianPhone()
+    {
+        CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("fa-IR");
+        try
+        {
+            LogIn();
+            Line("110٬995 USDT");
+            Line("110٬500 تومان");
+        }
+        finally { CultureInfo.DefaultThreadCurrentCulture = null; }
     }
 
     // J6: the role badge opens the admin page for an admin alone.

@@ -236,6 +236,7 @@ namespace RALMEBEX.App.MVVM.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine($"Error: {ex.Message}");
+                await Shell.Current.DisplayAlert("خطا", "خطای نامشخص", "باشه");
                 return false;
             }
             finally
@@ -277,6 +278,7 @@ namespace RALMEBEX.App.MVVM.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine($"Error: {ex.Message}");
+                await Shell.Current.DisplayAlert("خطا", "خطای نامشخص", "باشه");
                 return false;
             }
             finally
@@ -313,6 +315,11 @@ namespace RALMEBEX.App.MVVM.ViewModels
                     var error = await response.Content.ReadFromJsonAsync<ApiError>();
                     await Shell.Current.DisplayAlert("خطا", error?.Detail ?? "خطای نامشخص", "باشه");
                     return false;
+            }
+            if (!response.IsSuccessStatusCode)
+            {
+                await Shell.Current.DisplayAlert("خطا", "خطای نامشخص", "باشه");
+                return false;
             }
             return true;
         }

@@ -59,6 +59,13 @@ public class AdminViewModel : INotifyPropertyChanged
                 return;
             }
 
+            if (!response.IsSuccessStatusCode)
+            {
+                var error = await response.Content.ReadFromJsonAsync<ApiError>();
+                await Shell.Current.DisplayAlert("خطا", error?.Detail ?? "عملیات ناموفق بود", "باشه");
+                return;
+            }
+
             var items = await response.Content.ReadFromJsonAsync<List<User>>();
             if (items is not null)
                 MainThread.BeginInvokeOnMainThread(() =>
@@ -67,7 +74,11 @@ public class AdminViewModel : INotifyPropertyChanged
                     foreach (var u in items) Users.Add(u);
                 });
         }
-        catch (Exception ex) { Console.WriteLine($"Error: {ex.Message}"); }
+        catch (Exception ex)
+        {
+            Console.WriteLine($"Error: {ex.Message}");
+            await Shell.Current.DisplayAlert("خطا", "ارتباط با سرور برقرار نشد", "باشه");
+        }
         finally { IsLoading = false; }
     }
 

@@ -112,6 +112,7 @@ public class AnalysisViewModel : INotifyPropertyChanged
         catch (Exception ex)
         {
             Console.WriteLine($"Error: {ex.Message}");
+            await Shell.Current.DisplayAlert("خطا", "خطا: " + ex.Message, "باشه");
         }
     }
 
@@ -134,7 +135,9 @@ public class AnalysisViewModel : INotifyPropertyChanged
                 await AlertHelper.ShowMessage("تحلیل پیدا نشد", "پیام", TimeSpan.FromSeconds(3));
                 return false;
             default:
-                return true;
+                if (response.IsSuccessStatusCode) return true;
+                await Shell.Current.DisplayAlert("خطا", "خطای نامشخص", "باشه");
+                return false;
         }
     }
 

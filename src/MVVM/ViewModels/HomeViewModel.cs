@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Globalization;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Runtime.CompilerServices;
@@ -171,7 +172,9 @@ public class HomeViewModel : INotifyPropertyChanged
                     "باشه");
                 return false;
             default:
-                return true;
+                if (response.IsSuccessStatusCode) return true;
+                await Shell.Current.DisplayAlert("خطا", "خطای نامشخص", "باشه");
+                return false;
         }
     }
 
@@ -179,7 +182,7 @@ public class HomeViewModel : INotifyPropertyChanged
     {
         try
         {
-            string url = baseUrl + "/signals/?limit=3";
+            string url = baseUrl + "/signals/";
 
             string accessToken = await SecureStorage.Default.GetAsync("access_token");
 
@@ -203,14 +206,14 @@ public class HomeViewModel : INotifyPropertyChanged
             {
                 Signals.Clear();
 
-                foreach (var s in data)
+                foreach (var s in data.Take(3))
                 {
                     Signals.Add(s);
                 }
 
-                TotalSignal = Signals.Count;
+                TotalSignal = data.Count;
 
-                SuccessSignal = Signals.Count(x =>
+                SuccessSignal = data.Count(x =>
                     IsSuccessStatus(x.Status));
 
                 WinRate = TotalSignal == 0
@@ -265,8 +268,8 @@ public class HomeViewModel : INotifyPropertyChanged
             foreach (var (key, displayName) in coinMap)
             {
                 if (!response.Stats.TryGetValue(key, out var stat)) continue;
-                if (!decimal.TryParse(stat.Latest, out var latestRls)) continue;
-                if (!decimal.TryParse(stat.DayChange, out var dayChange)) continue;
+                if (!decimal.TryParse(stat.Latest, NumberStyles.Number, CultureInfo.InvariantCulture, out var latestRls)) continue;
+                if (!decimal.TryParse(stat.DayChange, NumberStyles.Number, CultureInfo.InvariantCulture, out var dayChange)) continue;
 
                 string priceStr;
                 string unit;
@@ -344,8 +347,8 @@ public class HomeViewModel : INotifyPropertyChanged
 
             if (response?.Stats != null && response.Stats.TryGetValue("usdt-rls", out var stat))
             {
-                if (decimal.TryParse(stat.Latest, out var latest) &&
-                    decimal.TryParse(stat.DayChange, out var change))
+                if (decimal.TryParse(stat.Latest, NumberStyles.Number, CultureInfo.InvariantCulture, out var latest) &&
+                    decimal.TryParse(stat.DayChange, NumberStyles.Number, CultureInfo.InvariantCulture, out var change))
                 {
                     _usdtPriceRls = latest;     // قیمت تتر به ریال
                     _usdtPriceChange = change;

@@ -51,9 +51,15 @@ namespace RALMEBEX.App.MVVM.ViewModels
                     return true;
                 }
             }
+            catch (HttpRequestException)
+            {
+                await Shell.Current.DisplayAlert("خطا", "ارتباط با سرور برقرار نشد", "باشه");
+                return false;
+            }
             catch (Exception ex)
             {
                 Console.WriteLine($"Error: {ex.Message}");
+                await Shell.Current.DisplayAlert("خطا", "خطای نامشخص", "باشه");
                 return false;
             }
         }
@@ -73,6 +79,11 @@ namespace RALMEBEX.App.MVVM.ViewModels
                 case System.Net.HttpStatusCode.UnprocessableEntity:
                     await Shell.Current.DisplayAlert("خطا", "فرمت اطلاعات وارد شده صحیح نیست", "باشه");
                     return false;
+            }
+            if (!response.IsSuccessStatusCode)
+            {
+                await Shell.Current.DisplayAlert("خطا", "خطای نامشخص", "باشه");
+                return false;
             }
             return true;
         }

@@ -65,6 +65,7 @@ namespace RALMEBEX.App.MVVM.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine($"Error: {ex.Message}");
+                await Shell.Current.DisplayAlert("خطا", "خطای نامشخص", "باشه");
                 return false;
             }
         }
@@ -139,6 +140,12 @@ namespace RALMEBEX.App.MVVM.ViewModels
                     "باشه"
                 );
 
+                return false;
+            }
+
+            if (!response.IsSuccessStatusCode)
+            {
+                await Shell.Current.DisplayAlert("خطا", "خطای نامشخص", "باشه");
                 return false;
             }
 

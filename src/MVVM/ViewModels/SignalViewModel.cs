@@ -163,6 +163,7 @@ public class SignalViewModel
         catch (Exception ex)
         {
             Console.WriteLine($"Error: {ex.Message}");
+            await Shell.Current.DisplayAlert("خطا", $"خطا: {ex.Message}", "باشه");
         }
     }
 
@@ -229,6 +230,12 @@ public class SignalViewModel
             case System.Net.HttpStatusCode.NotFound:
                 await AlertHelper.ShowMessage("سیگنال پیدا نشد", "پیام", TimeSpan.FromSeconds(3));
                 return false;
+        }
+
+        if (!response.IsSuccessStatusCode)
+        {
+            await Shell.Current.DisplayAlert("خطا", "خطای نامشخص", "باشه");
+            return false;
         }
 
         return true;

@@ -1,3 +1,4 @@
+using RALMEBEX.App.MVVM.Views;
 using Xunit;
 
 namespace RALMEBEX.App.Tests;
@@ -33,6 +34,6 @@ public class EditSignalTests : AppTest
         ApiServer.Send(HttpMethod.Delete, $"/signals/{id}", ApiServer.Token(ApiServer.AdminEmail, ApiServer.AdminPassword));
         Tap("ذخیره تغییرات");
         Assert.Equal("خطای نامشخص", Answer("باشه"));
-        Assert.IsType<RALMEBEX.App.MVVM.Views.AddSignalPage>(Phone.Page);
+        Assert.IsType<AddSignalPage>(Phone.Page);
     }
 }

@@ -59,9 +59,9 @@ public class AnalysisViewModel : INotifyPropertyChanged
 
         EditAnalysisCommand = new Command<AnalysisItemViewModel>(async (analysis) =>
         {
-            var model = new AddAnalysisPage();
-            (model.BindingContext as AddAnalysisViewModel)!.InitForEdit(analysis!);
-            await Shell.Current.Navigation.PushAsync(model);
+            var page = new AddAnalysisPage();
+            (page.BindingContext as AddAnalysisViewModel)!.InitForEdit(analysis!);
+            await Shell.Current.Navigation.PushAsync(page);
         });
 
         DeleteAnalysisCommand = new Command<int>(async (id) =>

@@ -39,8 +39,8 @@ namespace RALMEBEX.App.MVVM.ViewModels
                     var result = await response.Content.ReadFromJsonAsync<LoginResponse>();
                     if (result == null) return false;
 
-                    bool isTrue = await StatusCheck(response);
-                    if (!isTrue)
+                    bool success = await StatusCheck(response);
+                    if (!success)
                     {
                         return false;
                     }

@@ -20,8 +20,8 @@ namespace RALMEBEX.App.MVVM.ViewModels
 
             RegisterCommand = new Command(async () =>
             {
-                bool isTrue = await Register();
-                if (isTrue)
+                bool success = await Register();
+                if (success)
                 {
                     var snackbarOptions = new SnackbarOptions
                     {
@@ -49,8 +49,8 @@ namespace RALMEBEX.App.MVVM.ViewModels
                 string url = $"{baseUrl}/register";
                 using (var response = await client.PostAsJsonAsync(url, currentRegister))
                 {
-                    bool isTrue = await StatusCheck(response);
-                    if (!isTrue)
+                    bool success = await StatusCheck(response);
+                    if (!success)
                     {
                         return false;
                     }

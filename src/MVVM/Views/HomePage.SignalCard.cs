@@ -17,7 +17,7 @@ namespace RALMEBEX.App.MVVM.Views
                     Padding = new Thickness(12),
                     BackgroundColor = Colors.White,
                     Stroke = new SolidColorBrush(Color.FromArgb("#ECECEC")),
-                    StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(20, 20, 20, 20) },
+                    StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(20) },
                     Margin = new Thickness(0, 0, 0, 10)
                 };
 
@@ -49,7 +49,7 @@ namespace RALMEBEX.App.MVVM.Views
                 badge.SetBinding(VisualElement.BackgroundColorProperty,
                     new Binding("SignalType", converter: (IValueConverter)FindResource("SignalTypeToBadgeBg")));
                 badge.StrokeThickness = 0;
-                badge.StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(10, 10, 10, 10) };
+                badge.StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(10) };
 
                 var badgeLabel = new Label
                 {

@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls.Xaml;
 using RALMEBEX.App.ViewModels;
-using MauiApp = Microsoft.Maui.Controls;
 
 namespace RALMEBEX.App.MVVM.Views
 {
@@ -18,12 +17,12 @@ namespace RALMEBEX.App.MVVM.Views
             {
                 HapticFeedback.Default.Perform(HapticFeedbackType.LongPress);
                 string Symbol = (BindingContext as HomeViewModel)!.SelectedSymbol.Symbol!;
-                var b = await (BindingContext as HomeViewModel)!.AddRemoveFav(Symbol);
+                var isFavorite = await (BindingContext as HomeViewModel)!.AddRemoveFav(Symbol);
                 if (this.FindByName("FavoriteImage") is ImageButton ImgFavButton)
                 {
                     // A true result from AddRemoveFav shows the favourite icon, false the
                     // unfavourite one.
-                    Application.Current!.Resources.TryGetValue(b ? "FavoriteImage" : "UnFavoriteImage", out var rsc);
+                    Application.Current!.Resources.TryGetValue(isFavorite ? "FavoriteImage" : "UnFavoriteImage", out var rsc);
                     ImgFavButton.Source = (FontImageSource)rsc;
                 }
             }
@@ -36,7 +35,7 @@ namespace RALMEBEX.App.MVVM.Views
             LastTap = DateTime.Now;
             // The parameter reads "direction|page|total_pages|count". Fewer than four parts makes
             // the indexing below throw, and unparsable numbers fall back to 1, 1 and 100.
-            string param = (string)((MauiApp.BindableObject)sender).GetValue(MauiApp.Button.CommandParameterProperty);
+            string param = (string)((BindableObject)sender).GetValue(Button.CommandParameterProperty);
             string direction = param.Split("|")[0];
             int page = int.TryParse(param.Split("|")[1], out int _first) ? _first : 1;
             int total_pages = int.TryParse(param.Split("|")[2], out int pages) ? pages : 1;

@@ -54,12 +54,12 @@ public class CustomBottomNavAppearanceTracker : ShellBottomNavViewAppearanceTrac
         bottomView.Elevation = 8 * density; // اعمال سایه به صورت مدرن اندروید 
 
         // ۳. اعمال فونت فارسی مخصوص
-        Typeface iranSans = Typeface.CreateFromAsset(bottomView.Context.Assets, "fonts/IRANYekanXFaNum-Regular.ttf");
+        Typeface iranYekan = Typeface.CreateFromAsset(bottomView.Context.Assets, "fonts/IRANYekanXFaNum-Regular.ttf");
         
         for (int i = 0; i < bottomView.ChildCount; i++)
         {
-            View? viewingMenu = bottomView.GetChildAt(i); // ViewGroup آیتم‌های اصلی 
-            if (viewingMenu is ViewGroup viewGroup)
+            View? menuView = bottomView.GetChildAt(i); // ViewGroup آیتم‌های اصلی 
+            if (menuView is ViewGroup viewGroup)
             {
                 for (int j = 0; j < viewGroup.ChildCount; j++)
                 {
@@ -72,7 +72,7 @@ public class CustomBottomNavAppearanceTracker : ShellBottomNavViewAppearanceTrac
                             if (childView is TextView textView)
                             {
                                 // روی متن اعمال می‌کنیم زیرا در Bottom Nav اندروید, تکست ویو جدا دارد
-                                textView.Typeface = iranSans;
+                                textView.Typeface = iranYekan;
                             }
                         }
                     }

@@ -16,7 +16,7 @@ public class AddSignalTests : AppTest
         foreach (var (entry, value) in Required.Take(filled)) Type(entry, value);
     }
 
-    // J9: a sell signal with two of its three targets.
+    // A sell signal with two of its three targets.
     [Fact]
     public void AddsASellSignal()
     {

@@ -11,7 +11,7 @@ public class AdminTests : AppTest
         Tap("GoToAdminCommand");
     }
 
-    // J7: the admin page lists the users with their roles.
+    // The admin page lists the users with their roles.
     [Fact]
     public void ListsTheUsers()
     {

@@ -19,7 +19,7 @@ public class AnalysisTests : AppTest
 
     void Describe(string text) => Assert.True(Phone.Type(Line("[editor]"), text));
 
-    // J15: the list loads as its tab appears; a pull shows an analysis added after.
+    // The list loads as its tab appears; a pull shows an analysis added after.
     [Fact]
     public void LoadsAndRefreshes()
     {
@@ -51,7 +51,7 @@ public class AnalysisTests : AppTest
             Assert.Equal(shown, Phone.Find(control) > 0);
     }
 
-    // J16: the picker cannot run off a phone, so the test puts a picked png where PickImage would
+    // The picker cannot run off a phone, so the test puts a picked png where PickImage would
     // (LocalImagePath, set while the app is idle); the upload and the create then run as written.
     [Fact]
     public void AddsAnAnalysis()
@@ -82,7 +82,7 @@ public class AnalysisTests : AppTest
         Assert.IsType<AddAnalysisPage>(Phone.Page);
     }
 
-    // J17: the form opens filled in; saving keeps the image and stores the new description.
+    // The form opens filled in; saving keeps the image and stores the new description.
     [Fact]
     public void EditsAnAnalysis()
     {
@@ -111,7 +111,7 @@ public class AnalysisTests : AppTest
         Assert.IsType<AddAnalysisPage>(Phone.Page);
     }
 
-    // J18: an analysis goes after confirming, and the list reloads.
+    // An analysis goes after confirming, and the list reloads.
     [Fact]
     public void DeletesAfterConfirming()
     {

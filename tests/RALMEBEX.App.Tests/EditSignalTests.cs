@@ -5,7 +5,7 @@ namespace RALMEBEX.App.Tests;
 
 public class EditSignalTests : AppTest
 {
-    // J10: the card's edit control opens the form filled in; saving stores the change, keeping the rest.
+    // The card's edit control opens the form filled in; saving stores the change, keeping the rest.
     [Fact]
     public void EditsASignal()
     {

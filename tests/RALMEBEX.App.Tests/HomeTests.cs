@@ -7,7 +7,7 @@ namespace RALMEBEX.App.Tests;
 
 public class HomeTests : AppTest
 {
-    // J5: a plain user's home: greeting, name, badge; the stats of all 4 signals (2 successes), the
+    // A plain user's home: greeting, name, badge; the stats of all 4 signals (2 successes), the
     // cards of the latest 3; the prices in USDT or Toman with the day's change.
     [Fact]
     public void ShowsTheUserTheLatestSignalsAndTheMarket()
@@ -43,7 +43,7 @@ public class HomeTests : AppTest
         finally { CultureInfo.DefaultThreadCurrentCulture = null; }
     }
 
-    // J6: the role badge opens the admin page for an admin alone.
+    // The role badge opens the admin page for an admin alone.
     [Theory]
     [InlineData("admin", typeof(AdminPage))]
     [InlineData("trader", typeof(HomePage))]

@@ -5,7 +5,7 @@ namespace RALMEBEX.App.Tests;
 
 public class LoginTests : AppTest
 {
-    // J2: the admin logs in and lands on the home page, which shows his name.
+    // The admin logs in and lands on the home page, which shows his name.
     [Fact]
     public void LogsInToTheHomePage()
     {

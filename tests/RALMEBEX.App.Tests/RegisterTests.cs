@@ -16,7 +16,7 @@ public class RegisterTests : AppTest
         Tap("RegisterCommand");
     }
 
-    // J3: a new account: the snackbar, back on the login screen, and it logs in.
+    // A new account: the snackbar, back on the login screen, and it logs in.
     [Fact]
     public void RegistersAndReturnsToLogin()
     {

@@ -7,7 +7,7 @@ public class SessionTests : AppTest
 {
     static string Admin => ApiServer.Token(ApiServer.AdminEmail, ApiServer.AdminPassword);
 
-    // J19: a 401 on a list (the admin deleted the user) returns to login.
+    // A 401 on a list (the admin deleted the user) returns to login.
     [Fact]
     public void ADeletedUsersListReturnsToLogin()
     {

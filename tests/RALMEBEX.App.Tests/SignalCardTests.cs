@@ -5,7 +5,7 @@ namespace RALMEBEX.App.Tests;
 
 public class SignalCardTests : AppTest
 {
-    // J12: a signal goes after confirming, and the list reloads.
+    // A signal goes after confirming, and the list reloads.
     [Fact]
     public void DeletesAfterConfirming()
     {
@@ -17,7 +17,7 @@ public class SignalCardTests : AppTest
         Line("هنوز سیگنالی ثبت نشده است");
     }
 
-    // J13: a card's time turns from relative to the Persian-calendar date and back, on signals and analyses.
+    // A card's time turns from relative to the Persian-calendar date and back, on signals and analyses.
     [Theory]
     [InlineData(2, "/signals/")]
     [InlineData(3, "/analyses/")]
@@ -37,7 +37,7 @@ public class SignalCardTests : AppTest
         Line("[tap ToggleTimeCommand] لحظاتی پیش");
     }
 
-    // J14: an ai or bot signal's badge shows, then hides, its explanation; a manual signal has no badge.
+    // An ai or bot signal's badge shows, then hides, its explanation; a manual signal has no badge.
     [Theory]
     [InlineData("ai", "این سیگنال توسط هوش مصنوعی صادر شده است")]
     [InlineData("bot", "این سیگنال توسط ربات صادر شده است")]

@@ -4,7 +4,7 @@ namespace RALMEBEX.App.Tests;
 
 public class SignalListTests : AppTest
 {
-    // J8: the list loads as its tab appears; a pull shows a signal added after.
+    // The list loads as its tab appears; a pull shows a signal added after.
     [Fact]
     public void LoadsAndRefreshes()
     {

@@ -4,7 +4,7 @@ namespace RALMEBEX.App.Tests;
 
 public class SignalStatusTests : AppTest
 {
-    // J11: the sheet offers the target statuses the signal's targets allow; the badge follows the choice.
+    // The sheet offers the target statuses the signal's targets allow; the badge follows the choice.
     [Theory]
     [InlineData(null, null, "تارگت")]
     [InlineData(120f, null, "تارگت ۱,فول تارگت")]

@@ -5,7 +5,7 @@ namespace RALMEBEX.App.Tests;
 
 public class StartTests : AppTest
 {
-    // J1: the app opens on the login screen.
+    // The app opens on the login screen.
     [Fact]
     public void OpensOnTheLoginScreen()
     {

@@ -4,7 +4,7 @@ namespace RALMEBEX.App.Tests;
 
 public class TermsTests : AppTest
 {
-    // J4: the register screen's link opens the terms; the cross, the backdrop and the button close them.
+    // The register screen's link opens the terms; the cross, the backdrop and the button close them.
     [Theory]
     [InlineData("[tap CloseButton_Tapped]")]
     [InlineData("Backdrop_Tapped")]

@@ -276,7 +276,7 @@ public class HomeViewModel : INotifyPropertyChanged
 
                 if (tomanSymbols.Contains(key))
                 {
-                    // ✅ تبدیل از ریال به تومان (تقسیم بر 10)
+                    // تبدیل از ریال به تومان (تقسیم بر 10)
                     var toman = latestRls / 10;
                     priceStr = FormatToman(toman);
                     unit = "تومان";
@@ -285,7 +285,7 @@ public class HomeViewModel : INotifyPropertyChanged
                 {
                     if (_usdtPriceRls == 0) continue; // قیمت تتر هنوز لود نشده
 
-                    // ✅ محاسبه قیمت به دلار: قیمت_ریال / قیمت_تتر_ریال
+                    // محاسبه قیمت به دلار: قیمت_ریال / قیمت_تتر_ریال
                     var usdt = latestRls / _usdtPriceRls;
                     priceStr = FormatUsdt(usdt);
                     unit = "USDT";
@@ -301,7 +301,7 @@ public class HomeViewModel : INotifyPropertyChanged
                 });
             }
 
-            // ✅ اضافه کردن تتر برای نمایش
+            // اضافه کردن تتر برای نمایش
             if (_usdtPriceRls > 0)
             {
                 var usdtToman = _usdtPriceRls / 10;
@@ -341,7 +341,7 @@ public class HomeViewModel : INotifyPropertyChanged
     {
         try
         {
-            // ✅ دریافت قیمت تتر به ریال
+            // دریافت قیمت تتر به ریال
             string url = $"{RALMEBEX.App.Resources.Config.ApiConfig.MarketUrl}/market/stats?srcCurrency=usdt&dstCurrency=rls";
             var response = await client.GetFromJsonAsync<NoubitexResponse>(url);
 
@@ -365,7 +365,7 @@ public class HomeViewModel : INotifyPropertyChanged
         }
     }
 
-    // ✅ فرمت قیمت به تومان
+    // فرمت قیمت به تومان
     private string FormatToman(decimal toman)
     {
         if (toman >= 1_000_000)
@@ -375,7 +375,7 @@ public class HomeViewModel : INotifyPropertyChanged
         return $"{toman:F2}";
     }
 
-    // ✅ فرمت قیمت به دلار
+    // فرمت قیمت به دلار
     private string FormatUsdt(decimal usdt)
     {
         if (usdt >= 1_000)

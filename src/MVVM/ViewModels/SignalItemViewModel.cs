@@ -35,7 +35,7 @@ namespace RALMEBEX.App.MVVM.ViewModels
         public string EntryPrice => Signal.EntryPrice;
         public float? StopLoss => Signal.StopLoss;
 
-        // ✅ تارگت‌ها
+        // تارگت‌ها
         public float? TakeProfit => Signal.TakeProfit;
         public float? TakeProfit2 => Signal.TakeProfit2;
         public float? TakeProfit3 => Signal.TakeProfit3;
@@ -108,7 +108,7 @@ namespace RALMEBEX.App.MVVM.ViewModels
             }
         }
 
-        // ✅ محاسبه تعداد تارگت‌ها
+        // محاسبه تعداد تارگت‌ها
         public int TargetCount
         {
             get
